@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UI;
 
 /// <summary>
 /// Reacts to every trigger the car enters: recording start, level-1 tutorial pauses, finish, and

@@ -3,8 +3,17 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using PathologicalGames;
-using CurvedSpline;
 using UnityEngine.UI;
+
+public enum PlayerSide{
+    Left,
+    Right
+}
+
+public enum PlayerColor{
+    Red,
+    Blue
+}
 
 public class PlayerController : MonoBehaviour
 {

@@ -114,7 +114,7 @@ public class GMTools : MonoBehaviour
     private void AddLevelBtnClick()
     {
         DataManager.Instance.playerData.CurLevel++;
-        UI.UI_ProgressDialog.Instance.OnLevelUp();
+        UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
         global::RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
@@ -122,7 +122,7 @@ public class GMTools : MonoBehaviour
     private void Add100BtnClick()
     {
         DataManager.Instance.playerData.CurLevel += 10;
-        UI.UI_ProgressDialog.Instance.OnLevelUp();
+        UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
         global::RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
@@ -130,7 +130,7 @@ public class GMTools : MonoBehaviour
     private void MLevelBtnClick()
     {
         DataManager.Instance.playerData.CurLevel--;
-        UI.UI_ProgressDialog.Instance.OnLevelUp();
+        UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
         global::RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
@@ -138,7 +138,7 @@ public class GMTools : MonoBehaviour
     private void M10BtnClick()
     {
         DataManager.Instance.playerData.CurLevel -= 10;
-        UI.UI_ProgressDialog.Instance.OnLevelUp();
+        UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
         global::RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
@@ -256,7 +256,7 @@ public class GMTools : MonoBehaviour
             _levelData = DataManager.Instance.GetLevelDataByID(1);
         }
 
-        PlayerController.Instance._PlayerMove.InitialPosition = _levelData._LevefConfig.StartPotion;
+        PlayerController.Instance._PlayerMove.InitialPosition = (float)_levelData._LevefConfig.StartPotion;
         PlayerController.Instance._PlayerMove.Speed = Speed;
         PlayerController.Instance._PlayerMove.Prepare();
         StartCoroutine(CameraManager.Instance.IResetCamera(true));
@@ -266,7 +266,7 @@ public class GMTools : MonoBehaviour
     {
         // Adds the start line plus buffer, as a share of the spline length, to StartPotion. For
         // example, (20 + 30) / 1000 + 0.1 = 0.15.
-        OrientedPoint s_Point = PlayerController.Instance._PlayerMove.GetOrientedPoint((PlayerController.Instance.StartLineLenth + BufferLenth) / PlayerController.Instance._PlayerMove.Length + _levelData._LevefConfig.StartPotion);
+        OrientedPoint s_Point = PlayerController.Instance._PlayerMove.GetOrientedPoint((PlayerController.Instance.StartLineLenth + BufferLenth) / PlayerController.Instance._PlayerMove.Length + (float)_levelData._LevefConfig.StartPotion);
         StartTrigger.transform.position = s_Point.position;
         StartTrigger.transform.rotation = s_Point.rotation;
         StartTrigger.SetActive(true);
