@@ -1,15 +1,21 @@
-// The Unity player's part: it starts the engine stand-in and reads commands from standard input.
+// The Unity player's part: starts the game and reads one command a line from standard input until quit or
+// the end of input. The argument names the folder for saved data (PlayerPrefs).
 using System;
-using UnityEngine;
+using System.IO;
 
 public static class Program
 {
     public static void Main(string[] args)
     {
-        Engine.Reset();
-        if (args.Length > 0) Application.persistentDataPath = System.IO.Path.GetFullPath(args[0]);
+        string dataFolder = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "SaveData");
+        var game = GameHost.Start(dataFolder);
         string line;
-        while ((line = Console.ReadLine()) != null && line.Trim() != "quit") { }
-        Engine.Quit();
+        while ((line = Console.ReadLine()) != null)
+        {
+            string output = game.Run(line);
+            Console.Write(output.Length == 0 || output.EndsWith("\n") ? output : output + "\n");
+            if (line.Trim() == "quit") return;
+        }
+        game.Run("quit");
     }
 }
