@@ -97,9 +97,9 @@ public class GameHost
         {
             float x = car.transform.localPosition.x;
             string lane = x < -0.4f ? "left" : x > 0.4f ? "right" : "middle";
-            var model = car.transform.Cast<Transform>().FirstOrDefault(t => t.gameObject.activeSelf && t.GetComponent<MeshRenderer>() != null);
+            var model = car.transform.Cast<Transform>().FirstOrDefault(t => t.gameObject.activeSelf && t.GetComponent<MeshRenderer>()?.enabled == true);
             string look = model == null ? "hidden" : TextureOf(model) ?? "plain";
-            sb.AppendLine($"Car at {car.transform.position} lane {lane} colour {look}");
+            sb.AppendLine($"Car at {car.transform.position} facing {car.transform.eulerAngles} lane {lane} colour {look}");
         }
         var camera = UnityEngine.Camera.main;
         if (camera != null) sb.AppendLine($"Camera at {camera.transform.position} facing {camera.transform.eulerAngles}");
@@ -116,7 +116,7 @@ public class GameHost
                 var source = t.GetComponent<AudioSource>();
                 string clip = source.clip != null ? source.clip.name : "none";
                 string shot = source.LastOneShot != null ? $", last one-shot {source.LastOneShot.name} pitch {F(source.pitch)}" : "";
-                sb.AppendLine($"Audio {t.name}: clip {clip} {(source.isPlaying ? "playing" : "stopped")}{(source.mute ? " muted" : "")}{shot}");
+                sb.AppendLine($"Audio {t.name}: clip {clip} {(source.isPlaying ? "playing" : source.IsPaused ? "paused" : "stopped")}{(source.mute ? " muted" : "")}{shot}");
             }
         return sb.ToString();
     }
@@ -125,8 +125,9 @@ public class GameHost
     static System.Collections.Generic.IEnumerable<string> Looks(Transform part)
     {
         if (!part.gameObject.activeInHierarchy || part.lossyScale.x < 0.01f) return new string[0];
-        if (part.Find("Look") is Transform look) return new[] { part.name + " " + (TextureOf(look) ?? "plain") };
-        if (part.GetComponent<MeshRenderer>() != null) return new[] { part.name };
+        string lane = part.localPosition.x < 0 ? " in left lane" : " in right lane";
+        if (part.Find("Look") is Transform look) return new[] { part.name + " " + (TextureOf(look) ?? "plain") + lane };
+        if (part.GetComponent<MeshRenderer>() != null) return new[] { part.name + (part.name.StartsWith("Marker") ? "" : lane) };
         return part.Cast<Transform>().SelectMany(Looks);
     }
 

@@ -241,6 +241,10 @@ public static class SceneBuilder
         revive.TimeCountImg = MakeImage("TimeCountImg", group);
         revive.ReliveText = MakeText("ReliveText", MakeButton("ReliveBtn", group).transform);
 
+        var win = Panel<UI_WinView>("WinView", ui, UiId.ID_WinView);
+        win.NextLevelBtn = MakeButton("NextLevelBtn", win.transform);
+        win.HomeBtn = MakeButton("WinHomeBtn", win.transform);
+
         var pause = Panel<UI_PauseView>("PauseView", ui, UiId.ID_PauseView);
         pause.ProgramText = MakeText("ProgramText", pause.transform);
         pause.PlayButton = MakeButton("PlayBtn", pause.transform);

@@ -943,6 +943,7 @@ public class PlayerController : MonoBehaviour
         ResetPlayer();
         UI_ProgressDialog.Instance.UpdatePlayerProgram();
         CameraManager.Instance.ResetCameraParam();
+        UIPanelManager.Instance.HideUI(UiId.UI_MainView, null);
         UIPanelManager.Instance.ShowUI(UiId.ID_HomeView, null);
 
     }

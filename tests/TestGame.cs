@@ -17,8 +17,38 @@ static class TestGame
         return GameHost.Start(dataFolder ?? NewDataFolder());
     }
 
+    /// <summary>Level 2 (the course a red car in the left lane drives through), with the GM tools' +1; seed
+    /// 8 gives that car.</summary>
+    public static GameHost StartLevel2(string dataFolder = null)
+    {
+        var game = Start(8, dataFolder);
+        game.Do("click GMStartBtn", "click AddLevelBtn", "wait 0.2", "click GMStartBtn");
+        return game;
+    }
+
     /// <summary>Runs the commands and returns what the last one printed.</summary>
-    public static string Do(this GameHost game, params string[] commands) => commands.Select(game.Run).LastOrDefault();
+    public static string Do(this GameHost game, params string[] commands)
+    {
+        string output = null;
+        foreach (var command in commands) output = game.Run(command);
+        return output;
+    }
+
+    /// <summary>The first screen line that starts with prefix, without the prefix; null when none.</summary>
+    public static string Line(this GameHost game, string prefix) =>
+        game.Run("screen").Split('\n').FirstOrDefault(l => l.StartsWith(prefix))?.Substring(prefix.Length);
+
+    /// <summary>The numbers in a screen line, such as a position and a facing.</summary>
+    public static float[] Numbers(string line) =>
+        System.Text.RegularExpressions.Regex.Matches(line, @"-?\d+\.\d+").Select(m => float.Parse(m.Value)).ToArray();
+
+    /// <summary>The screen line of the barrier that stands at sample index of the road's recording.</summary>
+    public static string BarrierAt(this GameHost game, int road, int index)
+    {
+        var sample = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, $"Resources/Config/Road/{road}_Pos.txt"))
+            .Split('_', StringSplitOptions.RemoveEmptyEntries)[index].Trim('\uFEFF').Split(',').Select(float.Parse).ToArray();
+        return game.Lines("Barrier at").FirstOrDefault(l => l.StartsWith($"Barrier at {new UnityEngine.Vector3(sample[0], sample[1], sample[2])}:"));
+    }
 
     public static string[] Lines(this GameHost game, string prefix) =>
         game.Run("screen").Split('\n').Where(l => l.StartsWith(prefix)).ToArray();

@@ -77,15 +77,17 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute, loop;
         public float pitch = 1f;
-        bool playing;
+        bool playing, paused;
         /// <summary>The clip that PlayOneShot played last.</summary>
         public AudioClip LastOneShot;
 
         public bool isPlaying => playing;
-        public void Play() => playing = clip != null;
-        public void Pause() => playing = false;
-        public void UnPause() => playing = clip != null;
-        public void Stop() => playing = false;
+        /// <summary>Paused, so that UnPause goes on with the clip.</summary>
+        public bool IsPaused => paused;
+        public void Play() { playing = clip != null; paused = false; }
+        public void Pause() { if (playing) { paused = true; playing = false; } }
+        public void UnPause() { playing = paused; paused = false; }
+        public void Stop() { playing = paused = false; }
         public void PlayOneShot(AudioClip oneShot) => LastOneShot = oneShot;
     }
 

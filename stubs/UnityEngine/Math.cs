@@ -114,7 +114,7 @@ namespace UnityEngine
         {
             float d = (float)(rad * Mathf.Rad2Deg) % 360f;
             if (d < 0) d += 360f;
-            return d >= 359.9999f ? 0f : d;
+            return d >= 359.9999f ? 0f : d + 0f;
         }
 
         static Quaternion Normalized(Quaternion q)
