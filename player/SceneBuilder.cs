@@ -250,6 +250,10 @@ public static class SceneBuilder
         pause.PlayButton = MakeButton("PlayBtn", pause.transform);
         pause.HomeButton = MakeButton("PauseHomeBtn", pause.transform);
 
+        var reward = Panel<UI_SkinRewardDialog>("SkinRewardDialog", ui, UiId.ID_SkinRewardDialog);
+        reward.RewardText = MakeText("RewardText", reward.transform);
+        reward.CloseBtn = MakeButton("RewardCloseBtn", reward.transform);
+
         var setting = Panel<UI_SettingDialog>("SettingDialog", ui, UiId.ID_SettingDialog);
         MakeToggle("MusicToggle", setting.transform).onValueChanged.AddListener(setting.OnBGClick);
         MakeToggle("EffectToggle", setting.transform).onValueChanged.AddListener(setting.OnEffectClick);

@@ -29,6 +29,7 @@ public class UI_PromptDialog : UIBase
     IEnumerator HideSelf()
     {
         yield return new WaitForSeconds(3f);
+        UIPanelManager.Instance.HideUI(this.id);
     }
 
 }

@@ -26,6 +26,15 @@ static class TestGame
         return game;
     }
 
+    static string PrefsFile(string folder) => Path.Combine(folder, "PlayerPrefs.txt");
+
+    /// <summary>A value saved in the data folder's PlayerPrefs.</summary>
+    public static string Pref(string folder, string key) =>
+        File.ReadAllLines(PrefsFile(folder)).Select(l => l.Split('\t')).First(p => p[0] == key)[1];
+
+    public static void SetPref(string folder, string key, string value) =>
+        File.WriteAllLines(PrefsFile(folder), File.ReadAllLines(PrefsFile(folder)).Select(l => l.StartsWith(key + "\t") ? key + "\t" + value : l));
+
     /// <summary>Runs the commands and returns what the last one printed.</summary>
     public static string Do(this GameHost game, params string[] commands)
     {
