@@ -98,15 +98,23 @@ public class GameHost
             float x = car.transform.localPosition.x;
             string lane = x < -0.4f ? "left" : x > 0.4f ? "right" : "middle";
             var model = car.transform.Cast<Transform>().FirstOrDefault(t => t.gameObject.activeSelf && t.GetComponent<MeshRenderer>()?.enabled == true);
-            string look = model == null ? "hidden" : TextureOf(model) ?? "plain";
+            string look = model == null ? "hidden" : (TextureOf(model) ?? "plain") + " model " + model.name;
             sb.AppendLine($"Car at {car.transform.position} facing {car.transform.eulerAngles} lane {lane} colour {look}");
         }
+        var roads = GameObject.Find("Roads");
+        if (roads != null)
+            foreach (Transform road in roads.transform)
+                if (road.gameObject.activeSelf) sb.AppendLine($"Road {road.name} texture {TextureOf(road.Find("Generator/Create Mesh/Mesh")) ?? "none"}");
         var camera = UnityEngine.Camera.main;
         if (camera != null) sb.AppendLine($"Camera at {camera.transform.position} facing {camera.transform.eulerAngles}");
         var barriers = GameObject.Find("BarrierParent");
         if (barriers != null)
             foreach (Transform barrier in barriers.transform)
                 sb.AppendLine($"Barrier at {barrier.position}: {string.Join(", ", barrier.Cast<Transform>().SelectMany(Looks))}");
+        foreach (var stage in new[] { GameObject.Find("CarStage"), GameObject.Find("RoadStage") })
+            if (stage != null)
+                foreach (Transform model in stage.transform)
+                    sb.AppendLine($"Model {model.name} at {model.position} scale {F(model.localScale.x)} facing {F(model.eulerAngles.y)}");
         var final = GameObject.Find("FinalStage");
         if (final != null) sb.AppendLine($"Finish at {final.transform.position}");
         var music = GameObject.Find("MusicController");

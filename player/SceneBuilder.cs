@@ -254,6 +254,31 @@ public static class SceneBuilder
         reward.RewardText = MakeText("RewardText", reward.transform);
         reward.CloseBtn = MakeButton("RewardCloseBtn", reward.transform);
 
+        var shop = Panel<UI_ShopView>("ShopView", ui, UiId.ID_ShopView);
+        shop.CarStageParentTrans = Make("CarStage", shop.transform).transform;
+        shop.RoadParentTrans = Make("RoadStage", shop.transform).transform;
+        shop.CarOffsetX = 2;
+        shop.RoadOffsetX = 3;
+        shop.CarMaxScale = shop.RoadMaxScale = 1.2f;
+        shop.CarMinScale = shop.RoadMinScale = 0.8f;
+        var scroll = Make("ShopScroll", shop.transform);
+        shop.ScrollRect = scroll.AddComponent<ScrollRect>();
+        var drag = shop.uiCarShopDrag = scroll.AddComponent<UI_CarShopDrag>();
+        drag._UiShopView = shop;
+        foreach (var pages in new[] { "CarPage", "RoadPage" })
+        {
+            var parent = Make(pages + "s", scroll.transform).transform;
+            for (int i = 1; i <= 8; i++) Make(pages + i, parent, false);
+        }
+        drag.DescText = MakeText("DescText", shop.transform);
+        shop.PlayButton = MakeButton("ShopPlayBtn", shop.transform);
+        shop.LockButton = MakeButton("ShopLockBtn", shop.transform);
+        shop.ProgressGO = Make("ShopProgress", shop.transform);
+        shop.ProgressGOBarImg = MakeImage("ShopProgressBar", shop.ProgressGO.transform);
+        shop.CarBtn = MakeButton("CarTabBtn", shop.transform);
+        shop.RoadBtn = MakeButton("RoadTabBtn", shop.transform);
+        shop.BackBtn = MakeButton("ShopBackBtn", shop.transform);
+
         var setting = Panel<UI_SettingDialog>("SettingDialog", ui, UiId.ID_SettingDialog);
         MakeToggle("MusicToggle", setting.transform).onValueChanged.AddListener(setting.OnBGClick);
         MakeToggle("EffectToggle", setting.transform).onValueChanged.AddListener(setting.OnEffectClick);

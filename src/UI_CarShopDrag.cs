@@ -133,6 +133,7 @@ public class UI_CarShopDrag : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
                 if (DataManager.CarObjDictionary.TryGetValue(_UiShopView.CurStayCarID, out tempTrans))
                 {
                     tempTrans.localScale = Vector3.one * _UiShopView.CarMaxScale;
+                    LastCarIndex = _UiShopView.CurStayCarID;
                     if (DataManager.Instance.PlayerNeedCheckList.Contains(_UiShopView.CurStayCarID))
                     {
                         DataManager.Instance.PlayerNeedCheckList.Remove(_UiShopView.CurStayCarID);
@@ -146,6 +147,7 @@ public class UI_CarShopDrag : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
                 if (DataManager.RoadObjDictionary.TryGetValue(_UiShopView.CurStayRoadID, out tempTrans))
                 {
                     tempTrans.localScale = Vector3.one * _UiShopView.RoadMaxScale;
+                    LastRoadIndex = _UiShopView.CurStayRoadID;
                     if (DataManager.Instance.PlayerNeedCheckList.Contains(_UiShopView.CurStayRoadID))
                     {
                         DataManager.Instance.PlayerNeedCheckList.Remove(_UiShopView.CurStayRoadID);

@@ -52,7 +52,7 @@ public class PlayTests
         Assert.EndsWith("last one-shot Ball pitch 1.20", game.Line("Audio EffectAudioSource: "));
 
         game.Do("wait 1");
-        Assert.EndsWith("colour C4_Btga", game.Line("Car at "));
+        Assert.Contains("colour C4_Btga model", game.Line("Car at "));
 
         game.Do("wait 1");
         Assert.Equal("Miss", game.Line("Text ComboText: "));
@@ -129,7 +129,7 @@ public class PlayTests
         game.Do("wait 2.6");
         var looks = Enumerable.Range(0, 12).Select(i => game.Do("wait 0.05") + game.Line("Car at ")).ToArray();
         Assert.Contains(looks, l => l.EndsWith("colour hidden"));
-        Assert.Contains(looks, l => l.EndsWith("colour C4_Btga"));
+        Assert.Contains(looks, l => l.Contains("colour C4_Btga"));
         Assert.True(TestGame.Numbers(looks.Last())[2] > TestGame.Numbers(stopped)[2] + 5);
 
         var timedOut = TestGame.StartLevel2();
