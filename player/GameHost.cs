@@ -39,18 +39,18 @@ public class GameHost
                 return "";
             case "click":
                 Engine.RunPendingStarts();
-                var target = Find(arg);
+                var target = Find<Button>(arg) ?? Find<Toggle>(arg);
                 if (target?.GetComponent<Button>() is Button button) button.onClick.Invoke();
                 else if (target?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = !toggle.isOn;
                 else return "no active button or toggle " + arg;
                 return "";
             case "type":
-                if (!(Find(arg)?.GetComponent<InputField>() is InputField field)) return "no active input field " + arg;
+                if (!(Find<InputField>(arg)?.GetComponent<InputField>() is InputField field)) return "no active input field " + arg;
                 field.text = words.Length > 2 ? words[2] : "";
                 return "";
             case "drag":
                 Engine.RunPendingStarts();
-                var dragged = Find(arg);
+                var dragged = Find<Transform>(arg);
                 if (dragged == null || words.Length < 3) return "no active object " + arg;
                 var data = new PointerEventData();
                 foreach (var h in dragged.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
@@ -68,13 +68,12 @@ public class GameHost
         return "unknown command " + words[0];
     }
 
-    /// <summary>The active object of that name, else the active button whose label reads that.</summary>
-    static GameObject Find(string name)
+    /// <summary>The active object of that name that has a T, else the active one whose child label reads that name.</summary>
+    static GameObject Find<T>(string name)
     {
-        var go = GameObject.Find(name);
-        if (go != null) return go;
-        return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null
-            && g.transform.childCount > 0 && g.transform.GetChild(0).GetComponent<Text>()?.text == name);
+        var active = Engine.SceneObjects().Where(g => g.activeInHierarchy && g.GetComponent<T>() != null).ToList();
+        return active.FirstOrDefault(g => g.name == name) ?? active.FirstOrDefault(g =>
+            g.transform.childCount > 0 && g.transform.GetChild(0).GetComponent<Text>()?.text == name);
     }
 
     static bool Visible(Graphic g) => g.color.a > 0.01f && g.transform.lossyScale.x > 0.01f;

@@ -8,7 +8,14 @@ using Xunit;
 /// <summary>Starts the game as the player does, on a data folder of its own.</summary>
 static class TestGame
 {
-    public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    static readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+    static TestGame()
+    {
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (Directory.Exists(Root)) Directory.Delete(Root, true); };
+    }
+
+    public static string NewDataFolder() => Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
     /// <summary>The seed fixes the car's colour and side at each start and reset.</summary>
     public static GameHost Start(int seed = 1, string dataFolder = null)
