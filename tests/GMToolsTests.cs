@@ -4,9 +4,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GMToolsTests
+public class GMToolsTests : IDisposable
 {
-    /// <summary>Records into a copy of Resources without the given road files; returns the copy's road folder.</summary>
+    public void Dispose() => Application.dataPath = AppContext.BaseDirectory;
+
+    /// <summary>Records into a copy of Resources without the given road files (Dispose points the game back at its
+    /// own); returns the copy's road folder.</summary>
     static string CopyOfResources(params string[] roads)
     {
         string data = TestGame.NewDataFolder();
@@ -37,19 +40,15 @@ public class GMToolsTests
     {
         var game = TestGame.Start();
         string roads = CopyOfResources("2");
-        try
-        {
-            game.Do("click GMStartBtn", "click GMStartBtn", "click GMStartBtn");
-            Assert.Equal(new[] { "Text RoadBtnText: 1", "Text RoadBtnText: 2" }, game.Lines("Text RoadBtnText"));
-            Assert.NotNull(game.Line("Button SetAllBtn"));
+        game.Do("click GMStartBtn", "click GMStartBtn", "click GMStartBtn");
+        Assert.Equal(new[] { "Text RoadBtnText: 1", "Text RoadBtnText: 2" }, game.Lines("Text RoadBtnText"));
+        Assert.NotNull(game.Line("Button SetAllBtn"));
 
-            game.Do("type LevelInput none", "click 2", "wait 2");
-            Assert.True(TestGame.Numbers(game.Line("Car at "))[0] < 0);
-            Assert.False(File.Exists(Path.Combine(roads, "2_Pos.txt")));
-            game.Do("wait 23");
-            AssertRecorded(roads, "2");
-        }
-        finally { Application.dataPath = AppContext.BaseDirectory; }
+        game.Do("type LevelInput none", "click 2", "wait 2");
+        Assert.True(TestGame.Numbers(game.Line("Car at "))[0] < 0);
+        Assert.False(File.Exists(Path.Combine(roads, "2_Pos.txt")));
+        game.Do("wait 23");
+        AssertRecorded(roads, "2");
     }
 
     [Fact]
@@ -57,15 +56,11 @@ public class GMToolsTests
     {
         var game = TestGame.Start();
         string roads = CopyOfResources("1", "2");
-        try
-        {
-            game.Do("click GMStartBtn", "click SetAllBtn", "wait 25");
-            AssertRecorded(roads, "1");
-            Assert.False(File.Exists(Path.Combine(roads, "2_Pos.txt")));
-            game.Do("wait 25");
-            AssertRecorded(roads, "2");
-        }
-        finally { Application.dataPath = AppContext.BaseDirectory; }
+        game.Do("click GMStartBtn", "click SetAllBtn", "wait 25");
+        AssertRecorded(roads, "1");
+        Assert.False(File.Exists(Path.Combine(roads, "2_Pos.txt")));
+        game.Do("wait 25");
+        AssertRecorded(roads, "2");
     }
 
     [Fact]
