@@ -113,6 +113,36 @@ public class PlayTests
     }
 
     [Fact]
+    public void AComboOfTheOtherColourOrAGrayBallKills()
+    {
+        var combo = TestGame.StartLevel2();
+        combo.Do("click StartGameBtn", "wait 3.1", "tap", "wait 1.5");
+        Assert.Equal("Completed 6%", combo.Line("Text LostFinishedText: "));
+
+        var gray = TestGame.StartLevel2();
+        gray.Do("click StartGameBtn", "wait 3.75", "tap", "wait 1.5");
+        Assert.Equal("Completed 13%", gray.Line("Text LostFinishedText: "));
+    }
+
+    [Fact]
+    public void TheFourthDeathInARowOffersARevive()
+    {
+        var game = TestGame.StartLevel2();
+        game.Do("click StartGameBtn");
+        for (int death = 1; death <= 4; death++)
+        {
+            Assert.Null(game.Line("Button ReliveBtn"));
+            if (death > 1) game.Do("click RestartBtn");
+            var car = game.Do("wait 1") + game.Line("Car at ");
+            // Barrier 0 has the blue ball on the right and the red one on the left.
+            if (car.Contains("C4_Rtga") != car.Contains("lane right")) game.Do("tap");
+            game.Do("wait 3");
+        }
+        Assert.NotNull(game.Line("Button ReliveBtn"));
+        Assert.Null(game.Line("Button RestartBtn"));
+    }
+
+    [Fact]
     public void DeathPastSixtyPercentOffersARevive()
     {
         var game = TestGame.StartLevel2();

@@ -20,6 +20,9 @@ public class SaveTests
         Assert.Equal("2", TestGame.Pref(folder, "PlayerLoginDays"));
         Assert.Equal($"{DateTime.Now.Month}_{DateTime.Now.Day}", TestGame.Pref(folder, "PlayerLastLoginTime"));
 
+        TestGame.Start(1, folder);
+        Assert.Equal("2", TestGame.Pref(folder, "PlayerLoginDays"));
+
         TestGame.SetPref(folder, "ProjectVersion", "2");
         var wiped = TestGame.Start(1, folder);
         Assert.Equal("1", wiped.Line("Text CurLevelText: "));
