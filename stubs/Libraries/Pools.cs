@@ -43,8 +43,6 @@ namespace PathologicalGames
             return instance;
         }
 
-        public Transform Spawn(Transform prefab, Transform parent) => Spawn(prefab.gameObject, parent);
-
         public void Despawn(Transform instance)
         {
             if (!spawned.Remove(instance)) return;

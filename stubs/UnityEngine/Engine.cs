@@ -35,7 +35,7 @@ namespace UnityEngine
 
         internal static int frame;
         internal static bool inFixedStep, mouseDown;
-        internal static double time, unscaledTime;
+        internal static double time;
 
         /// <summary>Errors thrown by the game's scripts; like Unity, the frame goes on after one.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -46,7 +46,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); colliders.Clear(); coroutines.Clear(); pending.Clear();
             overlaps.Clear(); scenes.Clear(); Errors.Clear();
             building = 0; pendingScene = -1; tapPending = mouseDown = false; fixedAccumulator = 0;
-            frame = 0; time = unscaledTime = 0;
+            frame = 0; time = 0;
             Time.timeScale = 1f;
             Resources.prefabs.Clear();
             PlayerPrefs.Unload();
@@ -100,9 +100,7 @@ namespace UnityEngine
             if (pendingScene >= 0) LoadSceneNow(pendingScene);
             frame++;
             float unscaled = 1f / 60f, scaled = unscaled * Time.timeScale;
-            Time.unscaledDeltaTimeValue = unscaled;
             Time.deltaTimeValue = scaled;
-            unscaledTime += unscaled;
             time += scaled;
             mouseDown = tapPending;
             tapPending = false;

@@ -10,13 +10,11 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float deltaTimeValue, unscaledDeltaTimeValue;
+        internal static float deltaTimeValue;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         /// <summary>Scaled seconds of this frame; the fixed step inside FixedUpdate.</summary>
         public static float deltaTime => Engine.inFixedStep ? fixedDeltaTime : deltaTimeValue;
-        public static float unscaledDeltaTime => unscaledDeltaTimeValue;
-        public static float time => (float)Engine.time;
     }
 
     public static class Application
