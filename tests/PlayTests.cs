@@ -113,15 +113,11 @@ public class PlayTests
     }
 
     [Fact]
-    public void AComboOfTheOtherColourOrAGrayBallKills()
+    public void AComboOfTheOtherColourKills()
     {
         var combo = TestGame.StartLevel2();
         combo.Do("click StartGameBtn", "wait 3.1", "tap", "wait 1.5");
         Assert.Equal("Completed 6%", combo.Line("Text LostFinishedText: "));
-
-        var gray = TestGame.StartLevel2();
-        gray.Do("click StartGameBtn", "wait 3.75", "tap", "wait 1.5");
-        Assert.Equal("Completed 13%", gray.Line("Text LostFinishedText: "));
     }
 
     [Fact]
@@ -143,7 +139,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void DeathPastSixtyPercentOffersARevive()
+    public void DeathOnAGrayBallPastSixtyPercentOffersARevive()
     {
         var game = TestGame.StartLevel2();
         game.Do("click StartGameBtn", "wait 8.6", "tap", "wait 2");
@@ -168,6 +164,51 @@ public class PlayTests
         timedOut.Do("wait 6");
         Assert.Null(timedOut.Line("Button ReliveBtn"));
         Assert.Equal("Completed 66%", timedOut.Line("Text LostFinishedText: "));
+    }
+
+    [Fact]
+    public void EveryLevelAfterTheTutorialCanBeSteeredToItsFinishFromEitherStartingColour()
+    {
+        for (int level = 2; level <= 12; level++)
+            foreach (bool red in new[] { true, false })
+                Assert.Equal($"level {level} won", SteerToTheFinish(level, red));
+    }
+
+    /// <summary>Starts the level with a car of that colour and keeps to its lane while the barrier ahead leaves it
+    /// open, else taps; returns how it ended.</summary>
+    static string SteerToTheFinish(int level, bool red)
+    {
+        GameHost game;
+        string car;
+        int seed = 0;
+        do
+        {
+            game = TestGame.Start(++seed);
+            game.Do("click GMStartBtn");
+            for (int i = 1; i < level; i++) game.Do("click AddLevelBtn", "wait 0.1");
+            game.Do("click GMStartBtn", "click StartGameBtn", "wait 1");
+            car = game.Line("Car at ");
+        } while (car.Contains("C4_Rtga") != red);
+        bool left = car.Contains("lane left");
+        var passed = new System.Collections.Generic.HashSet<string>();
+        for (int frame = 0; frame < 2000; frame++, game.Do("wait 0.05"))
+        {
+            var screen = game.Run("screen").Split('\n');
+            if (screen.Contains("Button NextLevelBtn")) return $"level {level} won";
+            if (screen.Any(l => l.StartsWith("Text LostFinishedText") || l.StartsWith("Text ReviveFinishedText"))) return $"level {level} lost";
+            car = screen.First(l => l.StartsWith("Car at "));
+            var at = TestGame.Numbers(car);
+            double yaw = at[4] * System.Math.PI / 180;
+            var ahead = screen.Where(l => l.StartsWith("Barrier at ")).Select(l => (line: l, distance: (TestGame.Numbers(l)[0] - at[0]) * System.Math.Sin(yaw) + (TestGame.Numbers(l)[2] - at[2]) * System.Math.Cos(yaw)))
+                .Where(b => b.distance > 0.5).OrderBy(b => b.distance).FirstOrDefault();
+            if (ahead.line != null && ahead.distance < 11 && passed.Add(ahead.line.Split(':')[0]))
+            {
+                bool redCar = car.Contains("C4_Rtga");
+                var kills = ahead.line.Split(':')[1].Split(',').Where(part => part.Contains("Gray") || part.Contains(redCar ? "DJ_2" : "DJ_1") || part.Contains(redCar ? "Combo_B" : "Combo_R"));
+                if (kills.Any(part => part.EndsWith(left ? "left lane" : "right lane"))) { game.Do("tap"); left = !left; }
+            }
+        }
+        return $"level {level} timed out";
     }
 
     [Fact]
