@@ -22,6 +22,7 @@ public class RoadController : MonoBehaviour
     }
     public void HideRoads()
     {
+        RecordRoadType = -1;
         for (int i = 0; i < DataManager.AllCurvyList.Count; i++)
         {
             DataManager.AllCurvyList[i].gameObject.SetActive(false);

@@ -171,12 +171,11 @@ public class PlayTests
     {
         for (int level = 2; level <= 12; level++)
             foreach (bool red in new[] { true, false })
-                Assert.Equal($"level {level} won", SteerToTheFinish(level, red));
+                Assert.Equal($"level {level} won", $"level {level} " + SteerToTheFinish(StartLevel(level, red)));
     }
 
-    /// <summary>Starts the level with a car of that colour and keeps to its lane while the barrier ahead leaves it
-    /// open, else taps; returns how it ended.</summary>
-    static string SteerToTheFinish(int level, bool red)
+    /// <summary>The level, started with a car of that colour (GM tools' +1 from level 1).</summary>
+    static GameHost StartLevel(int level, bool red)
     {
         GameHost game;
         string car;
@@ -189,13 +188,20 @@ public class PlayTests
             game.Do("click GMStartBtn", "click StartGameBtn", "wait 1");
             car = game.Line("Car at ");
         } while (car.Contains("C4_Rtga") != red);
+        return game;
+    }
+
+    /// <summary>Keeps to the car's lane while the barrier ahead leaves it open, else taps; returns how it ended.</summary>
+    static string SteerToTheFinish(GameHost game)
+    {
+        string car = game.Line("Car at ");
         bool left = car.Contains("lane left");
         var passed = new System.Collections.Generic.HashSet<string>();
         for (int frame = 0; frame < 2000; frame++, game.Do("wait 0.05"))
         {
             var screen = game.Run("screen").Split('\n');
-            if (screen.Contains("Button NextLevelBtn")) return $"level {level} won";
-            if (screen.Any(l => l.StartsWith("Text LostFinishedText") || l.StartsWith("Text ReviveFinishedText"))) return $"level {level} lost";
+            if (screen.Contains("Button NextLevelBtn")) return "won";
+            if (screen.Any(l => l.StartsWith("Text LostFinishedText") || l.StartsWith("Text ReviveFinishedText"))) return "lost";
             car = screen.First(l => l.StartsWith("Car at "));
             var at = TestGame.Numbers(car);
             double yaw = at[4] * System.Math.PI / 180;
@@ -208,7 +214,7 @@ public class PlayTests
                 if (kills.Any(part => part.EndsWith(left ? "left lane" : "right lane"))) { game.Do("tap"); left = !left; }
             }
         }
-        return $"level {level} timed out";
+        return "timed out";
     }
 
     [Fact]
@@ -253,6 +259,12 @@ public class PlayTests
         Assert.Equal("3", home.Line("Text CurLevelText: "));
 
         Assert.Equal("3", TestGame.Start(1, folder).Line("Text CurLevelText: "));
+
+        var sameRoad = StartLevel(10, true);
+        Assert.Equal("won", SteerToTheFinish(sameRoad));
+        sameRoad.Do("click NextLevelBtn", "wait 1");
+        Assert.Equal("Level 11", sameRoad.Line("Text LevelText: "));
+        Assert.NotNull(sameRoad.Line("Road 1 texture "));
     }
 
     [Fact]
