@@ -174,7 +174,7 @@ public class PlayTests
                 Assert.Equal($"level {level} won", $"level {level} " + SteerToTheFinish(StartLevel(level, red)));
     }
 
-    /// <summary>The level, started with a car of that colour (GM tools' +1 from level 1).</summary>
+    /// <summary>The level, started with a car of that colour.</summary>
     static GameHost StartLevel(int level, bool red)
     {
         GameHost game;
@@ -182,11 +182,9 @@ public class PlayTests
         int seed = 0;
         do
         {
-            game = TestGame.Start(++seed);
-            game.Do("click GMStartBtn");
-            for (int i = 1; i < level; i++) game.Do("click AddLevelBtn", "wait 0.1");
-            game.Do("click GMStartBtn", "click StartGameBtn", "wait 1");
-            car = game.Line("Car at ");
+            game = TestGame.StartLevel(level, ++seed);
+            game.Do("click StartGameBtn");
+            do car = game.Do("wait 0.1") + game.Line("Car at "); while (car.Contains("lane middle"));
         } while (car.Contains("C4_Rtga") != red);
         return game;
     }

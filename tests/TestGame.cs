@@ -26,10 +26,15 @@ static class TestGame
 
     /// <summary>Level 2 (the course a red car in the left lane drives through), with the GM tools' +1; seed
     /// 8 gives that car.</summary>
-    public static GameHost StartLevel2(string dataFolder = null)
+    public static GameHost StartLevel2(string dataFolder = null) => StartLevel(2, 8, dataFolder);
+
+    /// <summary>The level, reached from level 1 with the GM tools' +1 button.</summary>
+    public static GameHost StartLevel(int level, int seed, string dataFolder = null)
     {
-        var game = Start(8, dataFolder);
-        game.Do("click GMStartBtn", "click AddLevelBtn", "wait 0.2", "click GMStartBtn");
+        var game = Start(seed, dataFolder);
+        game.Do("click GMStartBtn");
+        for (int i = 1; i < level; i++) game.Do("click AddLevelBtn", "wait 0.2");
+        game.Do("click GMStartBtn");
         return game;
     }
 
