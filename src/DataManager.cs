@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
 using System;
+using System.Globalization;
 using FluffyUnderware.Curvy;
 
 public class DataManager : MonoBehaviour {
@@ -76,15 +77,15 @@ public class DataManager : MonoBehaviour {
             }
 
             // The format is "x,y,z_x,y,z_". Empty entries are dropped, so a trailing underscore is
-            // harmless. float.Parse uses the current culture.
+            // harmless. The numbers are read in the invariant culture that GMTools writes them in.
             string[] StrArray = _TextAsset.text.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
             int length = StrArray.Length;
             List<Vector3> _Vector3List = new List<Vector3>(length);
             for (int k = 0; k < length; k++) {
                 string[] DataArray = StrArray[k].Split(',');
-                float x = float.Parse(DataArray[0]);
-                float y = float.Parse(DataArray[1]);
-                float z = float.Parse(DataArray[2]);
+                float x = float.Parse(DataArray[0], CultureInfo.InvariantCulture);
+                float y = float.Parse(DataArray[1], CultureInfo.InvariantCulture);
+                float z = float.Parse(DataArray[2], CultureInfo.InvariantCulture);
                 Vector3 _Vector3 = new Vector3(x, y, z);
                 _Vector3List.Add(_Vector3);
             }
@@ -107,9 +108,9 @@ public class DataManager : MonoBehaviour {
             List<Vector3> _Vector3List = new List<Vector3>(length);
             for (int k = 0; k < length; k++) {
                 string[] DataArray = StrArray[k].Split(',');
-                float x = float.Parse(DataArray[0]);
-                float y = float.Parse(DataArray[1]);
-                float z = float.Parse(DataArray[2]);
+                float x = float.Parse(DataArray[0], CultureInfo.InvariantCulture);
+                float y = float.Parse(DataArray[1], CultureInfo.InvariantCulture);
+                float z = float.Parse(DataArray[2], CultureInfo.InvariantCulture);
                 Vector3 _Vector3 = new Vector3(x, y, z);
                 _Vector3List.Add(_Vector3);
             }

@@ -2,6 +2,7 @@ using FluffyUnderware.Curvy;
 using LitJson;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -314,10 +315,10 @@ public class GMTools : MonoBehaviour
                 {
                     // Each sample is "x,y,z_", with y lowered by 0.2. Rotation uses the same
                     // format with euler angles.
-                    posStrValue += PlayerController.Instance._CarController.transform.position.x + "," + (PlayerController.Instance._CarController.transform.position.y - 0.2f) +
-                                    "," + PlayerController.Instance._CarController.transform.position.z + "_";
-                    rotateStrValue += PlayerController.Instance._CarController.transform.eulerAngles.x + "," + PlayerController.Instance._CarController.transform.eulerAngles.y +
-                                    "," + PlayerController.Instance._CarController.transform.eulerAngles.z + "_";
+                    posStrValue += PlayerController.Instance._CarController.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + (PlayerController.Instance._CarController.transform.position.y - 0.2f).ToString(CultureInfo.InvariantCulture) +
+                                    "," + PlayerController.Instance._CarController.transform.position.z.ToString(CultureInfo.InvariantCulture) + "_";
+                    rotateStrValue += PlayerController.Instance._CarController.transform.eulerAngles.x.ToString(CultureInfo.InvariantCulture) + "," + PlayerController.Instance._CarController.transform.eulerAngles.y.ToString(CultureInfo.InvariantCulture) +
+                                    "," + PlayerController.Instance._CarController.transform.eulerAngles.z.ToString(CultureInfo.InvariantCulture) + "_";
                 }
                 RecordCount--;
                 timer = 0f;

@@ -47,7 +47,7 @@ public class GMToolsTests : IDisposable
         game.Do("type LevelInput none", "click 2", "wait 2");
         Assert.True(TestGame.Numbers(game.Line("Car at "))[0] < 0);
         Assert.False(File.Exists(Path.Combine(roads, "2_Pos.txt")));
-        game.Do("wait 23");
+        TestGame.InCulture("de-DE", () => game.Do("wait 23"));
         AssertRecorded(roads, "2");
     }
 

@@ -20,5 +20,9 @@ public class StartTests
 
         var camera = game.Lines("Camera at")[0];
         Assert.NotEqual(camera, game.Do("wait 1") + game.Lines("Camera at")[0]);
+
+        // A device whose locale writes one and a half as "1,5" reads the same road files.
+        game = TestGame.InCulture("de-DE", () => TestGame.Start());
+        Assert.Equal(game.BarrierAt(1, 0), game.Lines("Barrier at")[0]);
     }
 }

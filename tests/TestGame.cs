@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -36,6 +37,14 @@ static class TestGame
         for (int i = 1; i < level; i++) game.Do("click AddLevelBtn", "wait 0.2");
         game.Do("click GMStartBtn");
         return game;
+    }
+
+    /// <summary>Runs the action with the current culture set to name, as on a device with that locale.</summary>
+    public static T InCulture<T>(string name, Func<T> action)
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(name);
+        try { return action(); } finally { CultureInfo.CurrentCulture = culture; }
     }
 
     static string PrefsFile(string folder) => Path.Combine(folder, "PlayerPrefs.txt");
