@@ -961,6 +961,7 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void PauseView_BackHome()
     {
+        this.BarrierPool.DespawnAll();
         ResetGlobalParm();
         ResetPlayer();
         CameraManager.Instance.ResetCameraPos(false);

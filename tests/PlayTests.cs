@@ -233,6 +233,7 @@ public class PlayTests
         game.Do("click StopBtn", "click PauseHomeBtn", "wait 0.5");
         Assert.NotNull(game.Line("Button StartGameBtn"));
         Assert.Null(game.Line("Button StopBtn"));
+        Assert.Equal(10, game.Lines("Barrier at").Length);
     }
 
     [Fact]
