@@ -42,11 +42,8 @@ public class PlayerMove : SplineController
     {
         if (!IsPlaying)
             return;
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(0) && !IsOnUI)
         {
-            if (IsOnUI)
-                return;
-
             if (PlayerController.Instance._PlayerMove.IsPlaying||IsGuid)
             {
                 // Flips the side between the two enum values, 0 and 1: Abs(0 - 1) = 1 and Abs(1 -
