@@ -65,14 +65,14 @@ public class CarController : MonoBehaviour
                 {
                     switch (PlayerController.Instance._PlayerColor)
                     {
-                        case global::PlayerColor.Red:
+                        case PlayerColor.Red:
                             PlayerController.Instance.Guid1.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = DataManager.Instance.GetDiffLanguByID(18);
                             if (s_Guid.GuidBarrier == 2)
                             {
                                 GuiState();
                             }
                             break;
-                        case global::PlayerColor.Blue:
+                        case PlayerColor.Blue:
                             PlayerController.Instance.Guid1.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = DataManager.Instance.GetDiffLanguByID(17);
                             if (s_Guid.GuidBarrier == 1)
                             {

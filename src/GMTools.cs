@@ -117,7 +117,7 @@ public class GMTools : MonoBehaviour
         DataManager.Instance.playerData.CurLevel++;
         UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
-        global::RoadController.Instance.ChangeRoadType();
+        RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
     }
     private void Add100BtnClick()
@@ -125,7 +125,7 @@ public class GMTools : MonoBehaviour
         DataManager.Instance.playerData.CurLevel += 10;
         UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
-        global::RoadController.Instance.ChangeRoadType();
+        RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
     }
     private void MLevelBtnClick()
@@ -133,7 +133,7 @@ public class GMTools : MonoBehaviour
         DataManager.Instance.playerData.CurLevel--;
         UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
-        global::RoadController.Instance.ChangeRoadType();
+        RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
     }
     private void M10BtnClick()
@@ -141,7 +141,7 @@ public class GMTools : MonoBehaviour
         DataManager.Instance.playerData.CurLevel -= 10;
         UI_ProgressDialog.Instance.OnLevelUp();
         PlayerController.Instance.BarrierPool.DespawnAll();
-        global::RoadController.Instance.ChangeRoadType();
+        RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
     }
     IEnumerator SetRoad()
