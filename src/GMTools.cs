@@ -186,8 +186,7 @@ public class GMTools : MonoBehaviour
         {
             // Child 0 is the template. Clones are appended after it, so index 0 stays the template
             // and each spline gets one button.
-            GameObject go = LayoutParent.GetChild(0).gameObject;
-            go = GameObject.Instantiate(go) as GameObject;
+            GameObject go = GameObject.Instantiate(LayoutParent.GetChild(0).gameObject);
             go.transform.SetParent(LayoutParent);
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;

@@ -718,7 +718,7 @@ public class PlayerController : MonoBehaviour
         // once per run.
         if (!IsShow30)
         {
-            if ((float)ShowNext4Per / (float)CurLevelLenth >= 0.3f)
+            if ((float)ShowNext4Per / CurLevelLenth >= 0.3f)
             {
                 AllBarrierTrans[ShowNext4Per - 1].GetChild(12).GetChild(0).gameObject.SetActive(true);
                 IsShow30 = true;
@@ -727,13 +727,13 @@ public class PlayerController : MonoBehaviour
         }
         else if (!IsShow60)
         {
-            if ((float)ShowNext4Per / (float)CurLevelLenth >= 0.6f)
+            if ((float)ShowNext4Per / CurLevelLenth >= 0.6f)
             {
                 AllBarrierTrans[ShowNext4Per - 1].GetChild(12).GetChild(1).gameObject.SetActive(true);
                 IsShow60 = true;
             }
         }
-        if ((float)PlayerPassedIndex / (float)CurLevelLenth >= 0.6f)
+        if ((float)PlayerPassedIndex / CurLevelLenth >= 0.6f)
         {
             IsPlayerArried60 = true;
         }

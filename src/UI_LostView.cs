@@ -31,7 +31,7 @@ public class UI_LostView : UIBase
 
         // Percent of the level passed, rounded down. For example, 45 of 60 gives 75. A length of 0
         // is not guarded here.
-        int num = (int)((float)PlayerController.Instance.PlayerPassedIndex / (float)PlayerController.Instance.CurLevelLenth * 100);
+        int num = (int)((float)PlayerController.Instance.PlayerPassedIndex / PlayerController.Instance.CurLevelLenth * 100);
         // Capped at 99 so a lost run never shows 100%.
         if (num >= 100)
         {

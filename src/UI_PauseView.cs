@@ -16,7 +16,7 @@ public class UI_PauseView : UIBase
     {
         MusicController.Instance.Pause();
         // Same percent as on the game-over screen, capped at 99.
-        int num = (int)((float)PlayerController.Instance.PlayerPassedIndex / (float)PlayerController.Instance.CurLevelLenth * 100);
+        int num = (int)((float)PlayerController.Instance.PlayerPassedIndex / PlayerController.Instance.CurLevelLenth * 100);
         if (num >= 100)
         {
             num = 99;

@@ -59,7 +59,7 @@ public class UI_ProgressDialog : UIBase
         }
         else
         {
-            ProgramImage.fillAmount = (float)PlayerController.Instance.PlayerPassedIndex / (float)PlayerController.Instance.CurLevelLenth;
+            ProgramImage.fillAmount = (float)PlayerController.Instance.PlayerPassedIndex / PlayerController.Instance.CurLevelLenth;
         }
     }
 

@@ -27,7 +27,7 @@ public class UI_ReviveView : UIBase
         // Resets on each enable so every offer starts a fresh 6 s countdown.
         TimeCountImg.fillAmount = 0;
 
-        int num = (int)((float)PlayerController.Instance.PlayerPassedIndex / (float)PlayerController.Instance.CurLevelLenth * 100);
+        int num = (int)((float)PlayerController.Instance.PlayerPassedIndex / PlayerController.Instance.CurLevelLenth * 100);
         if (num >= 100)
         {
             num = 99;
