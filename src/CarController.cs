@@ -91,9 +91,8 @@ public class CarController : MonoBehaviour
         // BarrierID.
         BreakHightScore();
         DataManager.Instance.CheckIsHaveNewAch();
-        int s_NeedNoticeIndex = DataManager.Instance.PlayNeedNoticeList.Count;
         // The unlock prompt needs both a non-empty notice list and an UnLockItemID other than -1.
-        if (s_NeedNoticeIndex > 0 && DataManager.Instance.UnLockItemID != -1)
+        if (DataManager.Instance.PlayNeedNoticeList.Count > 0 && DataManager.Instance.UnLockItemID != -1)
         {
             UIPanelManager.Instance.ShowUI(UiId.ID_PromptDialog, DataManager.Instance.UnLockItemID.ToString());
         }

@@ -86,10 +86,9 @@ public class DataManager : MonoBehaviour {
                 float x = float.Parse(DataArray[0], CultureInfo.InvariantCulture);
                 float y = float.Parse(DataArray[1], CultureInfo.InvariantCulture);
                 float z = float.Parse(DataArray[2], CultureInfo.InvariantCulture);
-                Vector3 _Vector3 = new Vector3(x, y, z);
-                _Vector3List.Add(_Vector3);
+                _Vector3List.Add(new Vector3(x, y, z));
             }
-            int ID = int.Parse((AllCurvyList[i].name));
+            int ID = int.Parse(AllCurvyList[i].name);
             // Dictionary.Add throws on a repeated ID, so this read must run only once per object
             // lifetime.
             BarrierPosDic.Add(ID, _Vector3List);
@@ -111,8 +110,7 @@ public class DataManager : MonoBehaviour {
                 float x = float.Parse(DataArray[0], CultureInfo.InvariantCulture);
                 float y = float.Parse(DataArray[1], CultureInfo.InvariantCulture);
                 float z = float.Parse(DataArray[2], CultureInfo.InvariantCulture);
-                Vector3 _Vector3 = new Vector3(x, y, z);
-                _Vector3List.Add(_Vector3);
+                _Vector3List.Add(new Vector3(x, y, z));
             }
             int ID = int.Parse(AllCurvyList[i].name);
             BarrierRotateDic.Add(ID, _Vector3List);
@@ -341,7 +339,7 @@ public class DataManager : MonoBehaviour {
         string Str = playerData.PlayerHaveItem.Trim();
         if (string.IsNullOrEmpty(Str))
             return;
-        string[] ItemIDArray = Str.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries); ;
+        string[] ItemIDArray = Str.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < ItemIDArray.Length; i++) {
             int ItemID = int.Parse(ItemIDArray[i]);
             if (!PlayerHaveItemList.Contains(ItemID))

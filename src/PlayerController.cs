@@ -295,8 +295,7 @@ public class PlayerController : MonoBehaviour
     {
         // The last two children are left out here. Child 11 holds the BarrierID and child 12 holds
         // the progress markers, and both are reset separately below.
-        int childCount = trans.childCount;
-        int childCount_subTwo = childCount - 2;
+        int childCount_subTwo = trans.childCount - 2;
         for (int i = 0; i < childCount_subTwo; i++)
         {
             // Positions are restored from the prefab snapshot taken in Awake, because swap moves
@@ -383,8 +382,8 @@ public class PlayerController : MonoBehaviour
     {
         // CurLevelLenth is set here, and DeSpawnGO uses it for its progress ratios and bounds, so
         // this has to run before any barrier is passed.
-        int baL = CurLevelLenth = _LevelData.BarrierArray.Length;
-        AllBarrierTrans = new Transform[baL];
+        CurLevelLenth = _LevelData.BarrierArray.Length;
+        AllBarrierTrans = new Transform[CurLevelLenth];
         OrientedPoint oriented;
         Transform tempGO = null;
         // This spawns the first SpawnCount barriers without checking the level length, so
@@ -1111,12 +1110,12 @@ public class PlayerController : MonoBehaviour
                 // Combo level 1 gives no effect. Each level above it adds 10 particles per second
                 // and 0.2 start size, capped at 100 and 0.8, which level 5 reaches.
                 CarRedParModule_1.rateOverTime = Mathf.Clamp((comboLevel - 1) * 10, 0, 100);
-                CarRedParModule_2.startSize = (Mathf.Clamp((comboLevel - 1) * 0.2f, 0, 0.8f));
+                CarRedParModule_2.startSize = Mathf.Clamp((comboLevel - 1) * 0.2f, 0, 0.8f);
 
                 break;
             case PlayerColor.Blue:
                 CarBlueParModule_1.rateOverTime = Mathf.Clamp((comboLevel - 1) * 10, 0, 100);
-                CarBlueParModule_2.startSize = (Mathf.Clamp((comboLevel - 1) * 0.2f, 0, 0.8f));
+                CarBlueParModule_2.startSize = Mathf.Clamp((comboLevel - 1) * 0.2f, 0, 0.8f);
                 break;
         }
     }
@@ -1142,10 +1141,9 @@ public class PlayerController : MonoBehaviour
 
     public void SetCarParPos(float z)
     {
-        var tempRedChild = CarRedChildPar_1.transform.parent;
         var tempPos = new Vector3(0, 0, z);
         CarBlueChildPar_1.transform.parent.localPosition = tempPos;
-        tempRedChild.localPosition = tempPos;
+        CarRedChildPar_1.transform.parent.localPosition = tempPos;
     }
     #endregion
 

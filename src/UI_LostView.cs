@@ -16,10 +16,9 @@ public class UI_LostView : UIBase
     private void OnEnable()
     {
         DataManager.Instance.CheckIsHaveNewAch();
-        int count = DataManager.Instance.PlayerNeedCheckList.Count;
         // Stops the wind speed effect of the car as the summary appears.
         PlayerController.Instance._CarController.StopWindSpeed();
-        if (count > 0)
+        if (DataManager.Instance.PlayerNeedCheckList.Count > 0)
         {
             RedGO.SetActive(true);
         }

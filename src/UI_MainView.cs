@@ -101,7 +101,7 @@ public class UI_MainView : UIBase
         PiaoZiText.transform.localPosition = pos;
         PiaoZiText.transform.DOBlendableLocalMoveBy(new Vector3(0, 120, 0), 1.5f);
 
-        Color endColor = Color.white; ;
+        Color endColor = Color.white;
         endColor.a = 0;
         PiaoZiText.DOBlendableColor(endColor, 1.5f).SetEase(Ease.Linear);
     }
