@@ -487,10 +487,10 @@ public class CarController : MonoBehaviour
         }
     }
 
-    void SetWindSpeed(int ComboLevel)
+    void SetWindSpeed(int Speed)
     {
-        RightMainModule.startSpeed = ComboLevel;
-        LeftMainModule.startSpeed = ComboLevel;
+        RightMainModule.startSpeed = Speed;
+        LeftMainModule.startSpeed = Speed;
         FasterLeftPar.Play();
         FasterRightPar.Play();
     }

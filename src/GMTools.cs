@@ -108,7 +108,7 @@ public class GMTools : MonoBehaviour
         RedBall.onClick.AddListener(RedBallBtnClicl);
         BlueBall.onClick.AddListener(BlueBallBtnClicl);
         ComboBtn.onClick.AddListener(ComboBtnClicl);
-        Add100Btn.onClick.AddListener(Add100BtnClick);
+        Add100Btn.onClick.AddListener(Add10BtnClick);
         M10Btn.onClick.AddListener(M10BtnClick);
         yield break;
     }
@@ -120,7 +120,7 @@ public class GMTools : MonoBehaviour
         RoadController.Instance.ChangeRoadType();
         StartCoroutine(SetRoad());
     }
-    private void Add100BtnClick()
+    private void Add10BtnClick()
     {
         DataManager.Instance.playerData.CurLevel += 10;
         UI_ProgressDialog.Instance.OnLevelUp();

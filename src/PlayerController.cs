@@ -351,17 +351,17 @@ public class PlayerController : MonoBehaviour
                 CurLveBarrierIndex = i;
                 AllBarrierTrans[i] = barrierGoTransform;
                 // Each entry of BarrierArray packs three decimal digits: hundreds pick the left
-                // slot, tens the middle slot, units the special movement. For example 357 gives
-                // left 3, middle 5 and movement 7.
+                // slot, tens the right slot, units the special movement. For example 357 gives
+                // left 3, right 5 and movement 7.
                 var tempInd = _LevelData.BarrierArray[i];
                 //1 是中间道 2 是左边道 3 是右边道 4 中左右
                 //leftNum=左边si
                 int leftNum = tempInd / 100;
                 //middleNum=中间si
-                int middleNum = tempInd / 10 % 10;
+                int rightNum = tempInd / 10 % 10;
                 //(6,7,8) 是 （红组合 蓝组合 灰色ball）
                 //rightNum=右边si
-                int rightNum = tempInd % 10;
+                int spNum = tempInd % 10;
                 if (barrierGoTransform)
                 {
                     int childCount = barrierGoTransform.childCount;
@@ -372,7 +372,7 @@ public class PlayerController : MonoBehaviour
                     {
                         BarrierChildArry[j] = barrierGoTransform.GetChild(j).gameObject;
                     }
-                    SetBarrierState(leftNum, middleNum, rightNum, comBarrierId);
+                    SetBarrierState(leftNum, rightNum, spNum, comBarrierId);
                 }
             }
         }
@@ -410,10 +410,10 @@ public class PlayerController : MonoBehaviour
             //leftNum=左边si
             int leftNum = tempInd / 100;
             //middleNum=中间si
-            int middleNum = tempInd / 10 % 10;
+            int rightNum = tempInd / 10 % 10;
             //(6,7,8) 是 （红组合 蓝组合 灰色ball）
             //rightNum=右边si
-            int rightNum = tempInd % 10;
+            int spNum = tempInd % 10;
             if (tempGO)
             {
                 // Only the first 12 children are copied into an array sized in Awake, so the
@@ -423,17 +423,17 @@ public class PlayerController : MonoBehaviour
                 {
                     BarrierChildArry[j] = tempGO.GetChild(j).gameObject;
                 }
-                SetBarrierState(leftNum, middleNum, rightNum, barrierCom);
+                SetBarrierState(leftNum, rightNum, spNum, barrierCom);
             }
         }
     }
 
     /// <summary>
-    /// LeftNum and MiddleNum choose the prefab child and type for the two slots. Code 1 leaves a
-    /// slot empty, and unlisted codes also leave it empty. RightNum is passed to SetSpGO for every
+    /// LeftNum and RightNum choose the prefab child and type for the two slots. Code 1 leaves a
+    /// slot empty, and unlisted codes also leave it empty. SpNum is passed to SetSpGO for every
     /// child that gets filled.
     /// </summary>
-    private void SetBarrierState(int LeftNum, int MiddleNum, int RightNum, BarrierID barrierId)
+    private void SetBarrierState(int LeftNum, int RightNum, int SpNum, BarrierID barrierId)
     {
         GameObject leftTemGo = null, rightTemGo = null;
 
@@ -447,7 +447,7 @@ public class PlayerController : MonoBehaviour
                 break;
             case 2:
                 leftTemGo = BarrierChildArry[0];
-                SetSpGO(RightNum, barrierId, leftTemGo, 0);
+                SetSpGO(SpNum, barrierId, leftTemGo, 0);
                 leftTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.CarRedTexture);
                 SetBarrierID(leftTemGo, BarrierType.RedJumper);
                 break;
@@ -472,13 +472,13 @@ public class PlayerController : MonoBehaviour
                         guidCom.GuidBarrier = 1;
                     }
                 }
-                SetSpGO(RightNum, barrierId, leftTemGo, 1);
+                SetSpGO(SpNum, barrierId, leftTemGo, 1);
                 SetBarrierID(leftTemGo, BarrierType.RedBall);
                 break;
 
             case 4:
                 leftTemGo = BarrierChildArry[0];
-                SetSpGO(RightNum, barrierId, leftTemGo, 0);
+                SetSpGO(SpNum, barrierId, leftTemGo, 0);
                 leftTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.CarBlueTexture);
                 SetBarrierID(leftTemGo, BarrierType.BlueJumper);
                 break;
@@ -488,7 +488,7 @@ public class PlayerController : MonoBehaviour
                 leftTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.BlueBallTexture);
                 leftTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
                 leftTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
-                SetSpGO(RightNum, barrierId, leftTemGo, 1);
+                SetSpGO(SpNum, barrierId, leftTemGo, 1);
                 if (DataManager.Instance.playerData.CurLevel == 1)
                 {
                     var guidCom = leftTemGo.transform.GetChild(1).GetComponent<GuidBarrierID>();
@@ -513,7 +513,7 @@ public class PlayerController : MonoBehaviour
                 leftTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
                 leftTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
                 SetMissGOID(BarrierChildArry[8], BarrierType.RedMiss);
-                SetSpGO(RightNum, barrierId, leftTemGo, 4);
+                SetSpGO(SpNum, barrierId, leftTemGo, 4);
                 SetBarrierID(leftTemGo, BarrierType.RedCombo);
                 break;
             case 7:
@@ -523,26 +523,25 @@ public class PlayerController : MonoBehaviour
                     SetTexture("_texture", GlobalController.BlueComboTexture);
                 leftTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
                 leftTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
-                SetSpGO(RightNum, barrierId, leftTemGo, 4);
+                SetSpGO(SpNum, barrierId, leftTemGo, 4);
                 SetBarrierID(leftTemGo, BarrierType.BlueCombo);
                 break;
             case 8:
                 leftTemGo = BarrierChildArry[9];
-                SetSpGO(RightNum, barrierId, leftTemGo, 9);
+                SetSpGO(SpNum, barrierId, leftTemGo, 9);
                 SetBarrierID(leftTemGo, BarrierType.GrayBall);
 
                 break;
         }
-        // The middle slot uses the same codes on children 2, 3, 5 (miss on 7) and 10. It is stored
-        // in rightTemGo.
-        switch (MiddleNum)
+        // The right slot uses the same codes on children 2, 3, 5 (miss on 7) and 10.
+        switch (RightNum)
         {
             case 1:
                 rightTemGo = null;
                 break;
             case 2:
                 rightTemGo = BarrierChildArry[2];
-                SetSpGO(RightNum, barrierId, rightTemGo, 2);
+                SetSpGO(SpNum, barrierId, rightTemGo, 2);
                 rightTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.CarRedTexture);
                 SetBarrierID(rightTemGo, BarrierType.RedJumper);
                 break;
@@ -551,7 +550,7 @@ public class PlayerController : MonoBehaviour
                 rightTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.RedBallTexture);
                 rightTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
                 rightTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
-                SetSpGO(RightNum, barrierId, rightTemGo, 3);
+                SetSpGO(SpNum, barrierId, rightTemGo, 3);
                 if (DataManager.Instance.playerData.CurLevel == 1)
                 {
                     var guidCom = rightTemGo.transform.GetChild(1).GetComponent<GuidBarrierID>();
@@ -569,7 +568,7 @@ public class PlayerController : MonoBehaviour
                 break;
             case 4:
                 rightTemGo = BarrierChildArry[2];
-                SetSpGO(RightNum, barrierId, rightTemGo, 2);
+                SetSpGO(SpNum, barrierId, rightTemGo, 2);
                 rightTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.CarBlueTexture);
                 SetBarrierID(rightTemGo, BarrierType.BlueJumper);
                 break;
@@ -578,7 +577,7 @@ public class PlayerController : MonoBehaviour
                 rightTemGo.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_texture", GlobalController.BlueBallTexture);
                 rightTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
                 rightTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
-                SetSpGO(RightNum, barrierId, rightTemGo, 3);
+                SetSpGO(SpNum, barrierId, rightTemGo, 3);
                 if (DataManager.Instance.playerData.CurLevel == 1)
                 {
                     var guidCom = rightTemGo.transform.GetChild(1).GetComponent<GuidBarrierID>();
@@ -602,7 +601,7 @@ public class PlayerController : MonoBehaviour
                 rightTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
                 rightTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
                 SetMissGOID(BarrierChildArry[7], BarrierType.RedMiss);
-                SetSpGO(RightNum, barrierId, rightTemGo, 5);
+                SetSpGO(SpNum, barrierId, rightTemGo, 5);
                 SetBarrierID(rightTemGo, BarrierType.RedCombo);
                 break;
             case 7:
@@ -612,12 +611,12 @@ public class PlayerController : MonoBehaviour
               SetTexture("_texture", GlobalController.BlueComboTexture);
                 rightTemGo.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
                 rightTemGo.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
-                SetSpGO(RightNum, barrierId, rightTemGo, 5);
+                SetSpGO(SpNum, barrierId, rightTemGo, 5);
                 SetBarrierID(rightTemGo, BarrierType.BlueCombo);
                 break;
             case 8:
                 rightTemGo = BarrierChildArry[10];
-                SetSpGO(RightNum, barrierId, rightTemGo, 10);
+                SetSpGO(SpNum, barrierId, rightTemGo, 10);
                 SetBarrierID(rightTemGo, BarrierType.GrayBall);
 
                 break;
